@@ -1,0 +1,152 @@
+// Stands in for Unity's API (UnityEngine): colliders, rigidbodies, contacts and raycasts.
+// Plain: bodies move by their velocity, colliders are world boxes, there is no gravity and no
+// collision response; overlaps are reported as Unity reports collisions.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public abstract class Collider : Component
+    {
+        public bool enabled = true;
+
+        /// <summary>The collider's box in world space, if it has one.</summary>
+        internal abstract bool GetWorldBox(out Bounds box);
+
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody body = t.GetComponent<Rigidbody>();
+                    if (body != null) return body;
+                }
+                return null;
+            }
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+
+        internal override bool GetWorldBox(out Bounds box)
+        {
+            box = sharedMesh != null ? transform.WorldBox(sharedMesh.bounds) : new Bounds();
+            return sharedMesh != null;
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+
+        internal override bool GetWorldBox(out Bounds box)
+        {
+            Vector3 scale = transform.lossyScale;
+            float r = radius * System.Math.Max(System.Math.Abs(scale.x), System.Math.Max(System.Math.Abs(scale.y), System.Math.Abs(scale.z)));
+            box = new Bounds(transform.TransformPoint(center), Vector3.one * (2 * r));
+            return true;
+        }
+    }
+
+    public enum ForceMode { Force }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic;
+        public Vector3 velocity;
+
+        /// <summary>With mass 1, a force changes the velocity by force × the step's time.</summary>
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += force * Time.deltaTime; }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+    }
+
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public ContactPoint[] contacts { get; internal set; }
+        public GameObject gameObject { get { return collider.gameObject; } }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public float distance { get; internal set; }
+        public Vector3 point { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        static List<(Collider collider, Bounds box)> Boxes()
+        {
+            var boxes = new List<(Collider, Bounds)>();
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+                if (collider.enabled && collider.GetWorldBox(out Bounds box)) boxes.Add((collider, box));
+            return boxes;
+        }
+
+        /// <summary>
+        /// The nearest collider box that the ray enters. Boxes that hold the ray's origin are skipped,
+        /// as Unity does not hit a collider from inside.
+        /// </summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
+        {
+            hitInfo = new RaycastHit();
+            bool found = false;
+            foreach (var (collider, box) in Boxes())
+            {
+                if (box.Contains(ray.origin) || !box.IntersectRay(ray, out float distance) || distance > maxDistance) continue;
+                maxDistance = distance;
+                hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) };
+                found = true;
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// One physics step: non-kinematic bodies move by their velocity, then every pair of
+        /// overlapping boxes with a non-kinematic body on one side gets OnCollisionEnter (first step)
+        /// or OnCollisionStay (later steps), with the contact at the centre of the overlap.
+        /// </summary>
+        internal static void Step()
+        {
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+                if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
+
+            var boxes = Boxes();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                {
+                    var (a, boxA) = boxes[i];
+                    var (b, boxB) = boxes[j];
+                    Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    bool moving = (bodyA != null && !bodyA.isKinematic) || (bodyB != null && !bodyB.isKinematic);
+                    if (!moving || (bodyA != null && bodyA == bodyB) || !boxA.Intersects(boxB)) continue;
+                    now.Add((a, b));
+                    string message = touching.Contains((a, b)) ? "OnCollisionStay" : "OnCollisionEnter";
+                    Vector3 lo = new Vector3(System.Math.Max(boxA.min.x, boxB.min.x), System.Math.Max(boxA.min.y, boxB.min.y), System.Math.Max(boxA.min.z, boxB.min.z));
+                    Vector3 hi = new Vector3(System.Math.Min(boxA.max.x, boxB.max.x), System.Math.Min(boxA.max.y, boxB.max.y), System.Math.Min(boxA.max.z, boxB.max.z));
+                    var contact = new ContactPoint { point = (lo + hi) / 2 };
+                    Report(a, b, bodyA, message, contact);
+                    Report(b, a, bodyB, message, contact);
+                }
+            touching = now;
+        }
+
+        static void Report(Collider self, Collider other, Rigidbody body, string message, ContactPoint contact)
+        {
+            var collision = new Collision { collider = other, contacts = new[] { contact } };
+            self.gameObject.SendMessage(message, collision, SendMessageOptions.DontRequireReceiver);
+            if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, collision, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
