@@ -90,7 +90,7 @@ public static class Player
     }
 
     /// <summary>By name: in the scene built last (shown or not), else among the active objects.</summary>
-    static GameObject Find(string name)
+    public static GameObject Find(string name)
     {
         Transform found = root != null ? Helper.FindTransform(root.transform, name, true) : null;
         return found != null ? found.gameObject : GameObject.Find(name);
