@@ -141,6 +141,8 @@ public static class Player
             if (c is UnityEngine.UI.Slider bar) text.WriteLine("  value: " + bar.value + " of " + bar.maxValue);
             if (c is AudioSource audio) text.WriteLine("  playing: " + audio.isPlaying);
             if (c is ParticleSystem particles) text.WriteLine("  emitting: " + particles.enableEmission);
+            if (c is WorkpieceSegment segment)
+                foreach (var ring in segment.GetSaveData()) text.WriteLine("  ring {0} cut to radius {1:0.000}", ring.Key, ring.Value);
         }
         return text.ToString();
     }

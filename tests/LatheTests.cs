@@ -142,6 +142,8 @@ public class LatheTests
         Game.Run("click chkKnifeWidth0", "frames 2");
         Game.Near(Vector3.one * 0.4f, Game.Find("KnifeHolder2").transform.localScale);
         Assert.False(Game.Get<UICheckbox>("chkKnifeWidth1").isChecked);
+        Game.Run("click chkKnifeWidth2", "frames 2");
+        Game.Near(Vector3.one * 0.7f, Game.Find("KnifeHolder2").transform.localScale);
     }
 
     [Fact]

@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         /// <summary>
         /// One frame in Unity's order: pending Starts, FixedUpdate, the physics step, mouse messages,

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public override string ToString() { return string.Format("({0:F2}, {1:F2})", x, y); }
     }
 
     public struct Vector3
@@ -16,7 +15,6 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -123,7 +121,7 @@ namespace UnityEngine
         static float Degrees(double radians)
         {
             float degrees = (float)(radians * 180 / Math.PI) % 360;
-            return degrees < 0 ? degrees + 360 : degrees;
+            return degrees < 0 ? degrees + 360 : Math.Abs(degrees);
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
@@ -161,8 +159,6 @@ namespace UnityEngine
             t = Math.Clamp(t, 0f, 1f);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-
-        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
     public struct Bounds
@@ -225,8 +221,6 @@ namespace UnityEngine
             distance = near;
             return near <= far;
         }
-
-        public override string ToString() { return string.Format("Center: {0}, Extents: {1}", center, extents); }
     }
 
     public struct Rect

@@ -71,7 +71,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct RaycastHit

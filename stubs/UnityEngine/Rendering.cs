@@ -37,8 +37,6 @@ namespace UnityEngine
             }
         }
 
-        public int[] GetTriangles(int submesh) { return (int[])triangles[submesh].Clone(); }
-
         /// <summary>Recalculates the bounds, as Unity's triangles do.</summary>
         public void SetTriangles(int[] newTriangles, int submesh)
         {

@@ -59,9 +59,6 @@ namespace UnityEngine
             if (value != null) value.children.Add(this);
         }
 
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-
         /// <summary>A direct child by name, or a path of names separated by '/'.</summary>
         public Transform Find(string path)
         {
