@@ -248,6 +248,5 @@ namespace UnityEngine
     {
         static readonly System.Random random = new System.Random(1);
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 }
