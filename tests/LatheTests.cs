@@ -197,26 +197,27 @@ public class LatheTests
 
         Game.Run("set cmbLatheTheme Rusty");
         Assert.Equal("Change theme", Game.Text("lblMessageCaption"));
+        // The internet check goes through a proxy on this machine: first one that answers 200.
         IWebProxy proxy = WebRequest.DefaultWebProxy;
         try
         {
-            // The internet check goes through a proxy on this machine that answers 200.
             WebRequest.DefaultWebProxy = new WebProxy(Game.Serve("200 OK"));
             Game.Run("click btnYes");
+            // The window hid before the answer, which shows the next message. The ad stand-in
+            // answers Skipped: no reward, and the list is usable again.
+            Assert.True(MessageWindow.IsShown);
+            Assert.StartsWith("You need to watch ads", Game.Text("lblMessageText"));
+            Assert.True(Game.Get<UIPopupList>("cmbLatheTheme").enabled);
+            Assert.Equal("Ice", SaveStruct.Data.LatheTheme);
+
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1/");
+            Game.Run("click btnOk", "set cmbLatheTheme Lava", "click btnYes");
+            Assert.Equal("Check internet connection!", Game.Text("lblMessageText"));
         }
         finally
         {
             WebRequest.DefaultWebProxy = proxy;
         }
-        // The window hid before the answer, which shows the next message. The ad stand-in answers
-        // Skipped: no reward, and the list is usable again.
-        Assert.True(MessageWindow.IsShown);
-        Assert.StartsWith("You need to watch ads", Game.Text("lblMessageText"));
-        Assert.True(Game.Get<UIPopupList>("cmbLatheTheme").enabled);
-        Assert.Equal("Ice", SaveStruct.Data.LatheTheme);
-
-        Game.Run("click btnOk", "set cmbLatheTheme Lava", "click btnYes");
-        Assert.Equal("Check internet connection!", Game.Text("lblMessageText"));
     }
 
     [Fact]
