@@ -46,6 +46,7 @@ public static class Player
         }
         KeyCode key;
         int count;
+        Vector3 offset;
         switch (command)
         {
             case "quit":
@@ -57,14 +58,14 @@ public static class Player
             case "keyup" when words.Length == 2 && System.Enum.TryParse(words[1], out key):
                 Input.SetKey(key, command == "key");
                 break;
-            case "click" when words.Length == 2 || words.Length == 4:
-                Input.mousePosition = ScreenPoint(target, words);
+            case "click" when TryOffset(words, out offset):
+                Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position) + offset;
                 if (!UICamera.Notify(target, "OnClick", null)) output.WriteLine(words[1] + " is disabled");
                 Input.PressMouseButton();
                 Engine.Frame();
                 break;
-            case "press" when words.Length == 2 || words.Length == 4:
-                Input.mousePosition = ScreenPoint(target, words);
+            case "press" when TryOffset(words, out offset):
+                Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position) + offset;
                 if (!UICamera.Notify(target, "OnPress", true)) output.WriteLine(words[1] + " is disabled");
                 break;
             case "release" when words.Length == 2:
@@ -96,11 +97,16 @@ public static class Player
         return found != null ? found.gameObject : GameObject.Find(name);
     }
 
-    static Vector3 ScreenPoint(GameObject target, string[] words)
+    /// <summary>The optional DX DY after a name, in pixels.</summary>
+    static bool TryOffset(string[] words, out Vector3 offset)
     {
-        Vector3 point = Camera.main.WorldToScreenPoint(target.transform.position);
-        if (words.Length == 4) point += new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), 0);
-        return point;
+        float dx = 0, dy = 0;
+        offset = Vector3.zero;
+        if (words.Length != 2 && (words.Length != 4 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+            || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)))
+            return false;
+        offset = new Vector3(dx, dy, 0);
+        return true;
     }
 
     /// <summary>Moves a control as a player would, so that its event goes out.</summary>
@@ -112,7 +118,7 @@ public static class Player
         UIButton button = target.GetComponent<UIButton>();
         float number;
         bool state;
-        if (!target.activeInHierarchy || (slider ?? (MonoBehaviour)list)?.enabled == false || (button != null && !button.isEnabled))
+        if (!target.activeInHierarchy || (slider != null && !slider.enabled) || (list != null && !list.enabled) || (button != null && !button.isEnabled))
             return target.name + " is disabled\n";
         if (slider != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
             slider.sliderValue = number;
