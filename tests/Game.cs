@@ -19,7 +19,7 @@ static class Game
 
     public static void Load(string scene, bool newSaveFolder = true)
     {
-        if (newSaveFolder) Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "lathe-tests", Guid.NewGuid().ToString());
+        if (newSaveFolder) Application.persistentDataPath = NewFolder();
         Help.TutorialTurnLatheOnCompleted = Help.TutorialSelectKnifeCompleted = Help.TutorialSelectKnifeTypeCompleted = false;
         Help.TutorialSelectKnifeWidthCompleted = Help.TutorialUseJoystickCompleted = Help.TutorialBackToProductsCompleted = false;
         Joystick.KeyCode = Enum.Direction.None;
@@ -40,11 +40,13 @@ static class Game
     public static void NewRun(string scene)
     {
         string file = Path.Combine(Application.persistentDataPath, "save.json");
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "lathe-tests", Guid.NewGuid().ToString());
+        Application.persistentDataPath = NewFolder();
         Directory.CreateDirectory(Application.persistentDataPath);
         File.Copy(file, Path.Combine(Application.persistentDataPath, "save.json"));
         Load(scene, newSaveFolder: false);
     }
+
+    static string NewFolder() { return Path.Combine(Path.GetTempPath(), "lathe-tests", Guid.NewGuid().ToString()); }
 
     public static string Run(params string[] commands)
     {

@@ -14,7 +14,8 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
+        // Per type and name: the methods that can take a message, with their one parameter's type (null for none).
+        static readonly Dictionary<(Type, string), (MethodInfo method, Type parameter)[]> methods = new Dictionary<(Type, string), (MethodInfo, Type)[]>();
 
         static int frameCount;
 
@@ -63,22 +64,24 @@ namespace UnityEngine
         /// <summary>Calls the named method (any visibility, 0 or 1 parameter); false when there is none.</summary>
         internal static bool Invoke(MonoBehaviour target, string name, object arg)
         {
-            MethodInfo[] found;
+            (MethodInfo method, Type parameter)[] found;
             if (!methods.TryGetValue((target.GetType(), name), out found))
             {
-                var list = new List<MethodInfo>();
+                var list = new List<(MethodInfo, Type)>();
                 for (Type t = target.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                    list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(m => m.Name == name && m.GetParameters().Length <= 1));
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        ParameterInfo[] parameters = m.GetParameters();
+                        if (m.Name == name && parameters.Length <= 1) list.Add((m, parameters.Length == 1 ? parameters[0].ParameterType : null));
+                    }
                 methods[(target.GetType(), name)] = found = list.ToArray();
             }
-            MethodInfo chosen = found.FirstOrDefault(m => m.GetParameters().Length == 1 && (arg == null
-                ? !m.GetParameters()[0].ParameterType.IsValueType : m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)))
-                ?? found.FirstOrDefault(m => m.GetParameters().Length == 0);
-            if (chosen == null) return false;
+            var chosen = found.FirstOrDefault(m => m.parameter != null && (arg == null ? !m.parameter.IsValueType : m.parameter.IsInstanceOfType(arg)));
+            if (chosen.method == null) chosen = found.FirstOrDefault(m => m.parameter == null);
+            if (chosen.method == null) return false;
             try
             {
-                chosen.Invoke(target, chosen.GetParameters().Length == 0 ? null : new[] { arg });
+                chosen.method.Invoke(target, chosen.parameter == null ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {

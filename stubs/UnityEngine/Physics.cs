@@ -121,13 +121,14 @@ namespace UnityEngine
                 if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
 
             var boxes = Boxes();
+            List<Rigidbody> bodies = boxes.ConvertAll(box => box.collider.attachedRigidbody);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     var (a, boxA) = boxes[i];
                     var (b, boxB) = boxes[j];
-                    Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
                     bool moving = (bodyA != null && !bodyA.isKinematic) || (bodyB != null && !bodyB.isKinematic);
                     if (!moving || (bodyA != null && bodyA == bodyB) || !boxA.Intersects(boxB)) continue;
                     now.Add((a, b));
