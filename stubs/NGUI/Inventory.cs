@@ -20,14 +20,12 @@ public class InvGameItem
 {
 	public enum Quality { Broken, Cracked, Worn, Plain, Sound, Solid, Fine, Superb, Rare, Heroic, Mythic, Legendary }
 
-	public readonly int id;
 	public readonly InvBaseItem baseItem;
 	public Quality quality = Quality.Plain;
 	public int itemLevel = 1;
 
 	public InvGameItem(int id, InvBaseItem baseItem)
 	{
-		this.id = id;
 		this.baseItem = baseItem;
 	}
 }

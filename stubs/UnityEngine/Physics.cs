@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public abstract class Collider : Component
     {
-        public bool enabled = true;
-
         /// <summary>The collider's box in world space, if it has one.</summary>
         internal abstract bool GetWorldBox(out Bounds box);
 
@@ -39,14 +37,13 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
 
         internal override bool GetWorldBox(out Bounds box)
         {
             Vector3 scale = transform.lossyScale;
             float r = radius * System.Math.Max(System.Math.Abs(scale.x), System.Math.Max(System.Math.Abs(scale.y), System.Math.Abs(scale.z)));
-            box = new Bounds(transform.TransformPoint(center), Vector3.one * (2 * r));
+            box = new Bounds(transform.position, Vector3.one * (2 * r));
             return true;
         }
     }
@@ -77,7 +74,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public static class Physics
@@ -88,7 +84,7 @@ namespace UnityEngine
         {
             var boxes = new List<(Collider, Bounds)>();
             foreach (Collider collider in Object.FindObjectsOfType<Collider>())
-                if (collider.enabled && collider.GetWorldBox(out Bounds box)) boxes.Add((collider, box));
+                if (collider.GetWorldBox(out Bounds box)) boxes.Add((collider, box));
             return boxes;
         }
 
@@ -104,7 +100,7 @@ namespace UnityEngine
             {
                 if (box.Contains(ray.origin) || !box.IntersectRay(ray, out float distance) || distance > maxDistance) continue;
                 maxDistance = distance;
-                hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) };
+                hitInfo = new RaycastHit { collider = collider, distance = distance };
                 found = true;
             }
             return found;

@@ -12,7 +12,7 @@ namespace UnityEngine
         Vector2[] mUv = new Vector2[0];
         List<int[]> triangles = new List<int[]> { new int[0] };
 
-        public Bounds bounds { get; set; }
+        public Bounds bounds { get; private set; }
 
         /// <summary>Get returns a copy, as Unity does.</summary>
         public Vector3[] vertices
@@ -86,7 +86,6 @@ namespace UnityEngine
                 instanced = true;
                 return sharedMesh;
             }
-            set { sharedMesh = value; instanced = true; }
         }
     }
 
