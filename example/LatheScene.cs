@@ -202,8 +202,8 @@ public static class Scenes
         lathe.cmbLatheTheme = themes;
         lathe.sliderHorizontal = sliderHorizontal;
         lathe.sliderVertical = sliderVertical;
-        lathe.lblHorizontal = Label("lblHorizontal", ui, new Vector3(-4.5f, -2.5f, 0), "0.30");
-        lathe.lblVertical = Label("lblVertical", ui, new Vector3(-3, -2.5f, 0), "0.30");
+        lathe.lblHorizontal = Label("lblHorizontal", ui, new Vector3(-4.5f, -2.5f, 0), "");
+        lathe.lblVertical = Label("lblVertical", ui, new Vector3(-3, -2.5f, 0), "");
         lathe.joystick = joystick.GetComponent<UIButton>();
         lathe.chkHorzHandle1 = chkHorzHandle1;
         lathe.chkHorzHandle2 = chkHorzHandle2;

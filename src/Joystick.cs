@@ -3,11 +3,21 @@ using UnityEngine;
 /// <summary>
 /// The on-screen joystick button. A press points the table in one of 8 directions, taken from
 /// where the press lands against the button's centre. With StackKeyOnPress (automatic movement) a
-/// press toggles its direction and the release keeps it; otherwise the release clears it.
+/// press toggles its direction and the release keeps it; otherwise the release clears it. Turning
+/// StackKeyOnPress off ends the kept movement.
 /// </summary>
 public class Joystick : MonoBehaviour {
     public static Enum.Direction KeyCode;
-    public static bool StackKeyOnPress;
+    static bool stackKeyOnPress;
+
+    public static bool StackKeyOnPress {
+        get { return stackKeyOnPress; }
+        set {
+            stackKeyOnPress = value;
+            if (value == false)
+                KeyCode = Enum.Direction.None;
+        }
+    }
 
     // Counter-clockwise from the right, one per 45 degrees.
     static readonly Enum.Direction[] sectors = {

@@ -74,8 +74,14 @@ public class LatheTests
     {
         Game.Clamped(tutorialCompleted: true);
         float z = Game.Position("LatheTableMiddle").z;
-        Game.Run("set sliderVertical 0.6", "key UpArrow", "frames 30", "keyup UpArrow", "set sliderVertical 0.3");
+        Game.Run("set sliderVertical 0.6", "key UpArrow", "frames 30", "keyup UpArrow");
         Assert.Equal(0.3f, Game.Position("LatheTableMiddle").z - z, 3);
+        Assert.Equal("0.60", Game.Text("lblVertical"));
+        // A new scene's sliders send their starting value.
+        Game.Clamped(tutorialCompleted: true);
+        z = Game.Position("LatheTableMiddle").z;
+        Game.Run("key UpArrow", "frames 30", "keyup UpArrow");
+        Assert.Equal(0.15f, Game.Position("LatheTableMiddle").z - z, 3);
         Assert.Equal("0.30", Game.Text("lblVertical"));
 
         Assert.EndsWith("MM", Game.Text("lblKnifePosition"));
@@ -142,6 +148,11 @@ public class LatheTests
         Game.Run("click chkKnifeWidth0", "frames 2");
         Game.Near(Vector3.one * 0.4f, Game.Find("KnifeHolder2").transform.localScale);
         Assert.False(Game.Get<UICheckbox>("chkKnifeWidth1").isChecked);
+        // Only checking another member of a radio group unchecks one.
+        Game.Run("set chkKnifeWidth0 false");
+        Assert.True(Game.Get<UICheckbox>("chkKnifeWidth0").isChecked);
+        Game.Run("click chkKnifeWidth0");
+        Assert.True(Game.Get<UICheckbox>("chkKnifeWidth0").isChecked);
         Game.Run("click chkKnifeWidth2", "frames 2");
         Game.Near(Vector3.one * 0.7f, Game.Find("KnifeHolder2").transform.localScale);
     }
@@ -233,6 +244,10 @@ public class LatheTests
         Game.Run("press Joystick 0 30", "release Joystick", "frames 20");
         Assert.Equal(Enum.Direction.None, Joystick.KeyCode);
         Assert.Equal(0.15f, Game.Position("LatheTableMiddle").z - z, 2);
+        // Turning automatic movement off ends the kept movement.
+        Game.Run("press Joystick 0 30", "release Joystick", "click chkAutoMovement", "frames 20");
+        Assert.Equal(Enum.Direction.None, Joystick.KeyCode);
+        Assert.Equal(0.15f, Game.Position("LatheTableMiddle").z - z, 2);
     }
 
     [Fact]
@@ -250,6 +265,9 @@ public class LatheTests
             Assert.Equal(direction, Joystick.KeyCode);
             Game.Run("release Joystick");
         }
+        Assert.Equal(Enum.Direction.None, Joystick.KeyCode);
+        // The release reaches the joystick though it was disabled while held.
+        Assert.Contains("Joystick is disabled", Game.Run("press Joystick 0 30", "click btnSwitchSides", "release Joystick", "press Joystick 0 30"));
         Assert.Equal(Enum.Direction.None, Joystick.KeyCode);
     }
 }

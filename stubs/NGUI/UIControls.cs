@@ -13,14 +13,17 @@ public class UICheckbox : MonoBehaviour
 	bool mChecked;
 	bool mStarted;
 
-	/// <summary>Before Start a set only changes the starting state; Start sends that state once.</summary>
+	/// <summary>
+	/// Before Start a set only changes the starting state; Start sends that state once. A radio
+	/// member is unchecked only by checking another one.
+	/// </summary>
 	public bool isChecked
 	{
 		get { return mStarted ? mChecked : startsChecked; }
 		set
 		{
 			if (!mStarted) startsChecked = value;
-			else if (mChecked != value) Set(value);
+			else if (mChecked != value && (value || radioButtonRoot == null)) Set(value);
 		}
 	}
 
@@ -34,7 +37,7 @@ public class UICheckbox : MonoBehaviour
 	/// <summary>A click toggles the box; a checked radio member stays checked.</summary>
 	void OnClick()
 	{
-		if (radioButtonRoot == null || !isChecked) isChecked = !isChecked;
+		isChecked = !isChecked;
 	}
 
 	void Set(bool state)
@@ -42,7 +45,11 @@ public class UICheckbox : MonoBehaviour
 		// Checking one of a radio group unchecks the others first.
 		if (state && radioButtonRoot != null)
 			foreach (UICheckbox other in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
-				if (other != this && other.radioButtonRoot == radioButtonRoot) other.isChecked = false;
+				if (other != this && other.radioButtonRoot == radioButtonRoot)
+				{
+					if (!other.mStarted) other.startsChecked = false;
+					else if (other.mChecked) other.Set(false);
+				}
 		mChecked = state;
 		Send();
 	}
@@ -78,8 +85,16 @@ public class UISlider : MonoBehaviour
 			value = System.Math.Clamp(value, 0f, 1f);
 			if (mValue == value) return;
 			mValue = value;
-			if (eventReceiver != null) eventReceiver.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
+			Send();
 		}
+	}
+
+	/// <summary>The starting value goes out once, as a change does.</summary>
+	void Start() { Send(); }
+
+	void Send()
+	{
+		if (eventReceiver != null) eventReceiver.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

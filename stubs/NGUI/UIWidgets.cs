@@ -22,11 +22,12 @@ public static class UICamera
 {
 	/// <summary>
 	/// Sends an input event (OnClick, OnPress) to a UI object; false when its button is disabled.
+	/// The release of a press (OnPress false) still reaches it, disabled or not.
 	/// </summary>
 	public static bool Notify(GameObject go, string funcName, object obj)
 	{
 		UIButton button = go.GetComponent<UIButton>();
-		if (button != null && !button.isEnabled) return false;
+		if (button != null && !button.isEnabled && obj is not false) return false;
 		go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
 
     /// <summary>The host sets the input through SetKey, PressMouseButton and mousePosition.</summary>
     public static class Input
@@ -80,8 +80,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>The stand-in's choice: WoodLathe in the user's local data folder; the host may point it elsewhere.</summary>
+        /// <summary>The stand-in's choice: WoodLathe in the user's local data folder, made or not; the host may point it elsewhere.</summary>
         public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WoodLathe");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "WoodLathe");
     }
 }
