@@ -20,19 +20,19 @@ public class Helper {
 
     /// <summary>
     /// Moves each vertex toward the object's vertical axis by 99% of the contact's distance from
-    /// the object position, once per contact, so several contacts add up.
+    /// the object position, in the object's own space, once per contact, so several contacts add up.
     /// </summary>
     public static void ThinOnCollide(GameObject gameObject, Collision col) {
         MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
         Vector3[] verticies = meshFilter.mesh.vertices;
         foreach (ContactPoint cp in col.contacts) {
-            Vector3 nearestPoint = cp.point;
+            Vector3 nearestPoint = gameObject.transform.InverseTransformPoint(cp.point);
             nearestPoint.Set(0, nearestPoint.y, nearestPoint.z);
-            float distanceMax = Vector3.Distance(nearestPoint, gameObject.transform.position) * 0.99f;
+            float distanceMax = Vector3.Distance(nearestPoint, Vector3.zero) * 0.99f;
             for (int i = 0; i < verticies.Length; i++) {
                 // Vertices already on the axis are left out so they do not move.
                 if (verticies[i].x == 0 && verticies[i].z == 0) continue;
-                Vector3 originPoint = gameObject.transform.position;
+                Vector3 originPoint = Vector3.zero;
                 originPoint.Set(originPoint.x, verticies[i].y, originPoint.z);
                 Vector3 targetPoint = Vector3.MoveTowards(originPoint, verticies[i], distanceMax);
                 verticies[i] = targetPoint;

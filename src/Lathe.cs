@@ -396,9 +396,8 @@ public class Lathe : MonoBehaviour {
     }
     
     void Update() {
-        // GetKey is true on every frame the key is held, so OnBack runs repeatedly while Escape is
-        // down.
-        if (Input.GetKey(KeyCode.Escape)) {
+        // GetKeyDown is true only on the frame Escape goes down, so OnBack runs once per press.
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             OnBack();
             return;
         }

@@ -128,8 +128,8 @@ public class WorkpieceSegment : MonoBehaviour
 
                     if (j == 0)
                     {
-                        vertices[count - 2] = new Vector3(filter.mesh.bounds.center.x, right, filter.mesh.bounds.center.y);
-                        vertices[count - 1] = new Vector3(filter.mesh.bounds.center.x, right - height, filter.mesh.bounds.center.y);
+                        vertices[count - 2] = new Vector3(filter.mesh.bounds.center.x, right, filter.mesh.bounds.center.z);
+                        vertices[count - 1] = new Vector3(filter.mesh.bounds.center.x, right - height, filter.mesh.bounds.center.z);
 
                         uvs[count - 2] = new Vector2(vertices[count - 2].z, vertices[count - 2].y);
                         uvs[count - 1] = new Vector2(vertices[count - 1].x, vertices[count - 1].z);
@@ -294,7 +294,11 @@ public class WorkpieceSegment : MonoBehaviour
                 vertice = Vector3.MoveTowards(center, vertice, distance);
                 vertices[pointIndex] = vertice;
 
-                circle.SetMilled(milledTriangles);
+                if (!circle.Milled)
+                {
+                    circle.SetMilled(milledTriangles);
+                }
+
                 circle.DistanceFromCenter = distance;
             }
         }
@@ -342,6 +346,7 @@ public class WorkpieceSegment : MonoBehaviour
         yield return null;
 
         filter.mesh.vertices = vertices;
+        meshCollider.sharedMesh = null;
         meshCollider.sharedMesh = filter.mesh;
         handlingCollision = false;
     }

@@ -121,6 +121,13 @@ public class LatheTests
                 cut++;
             }
         Assert.Equal(4, cut);
+
+        // Once the knife has passed along the whole of Piece1, the thinner piece no longer touches it.
+        Game.Run("key RightArrow", "frames 660", "keyup RightArrow", "key LeftArrow", "frames 300", "keyup LeftArrow");
+        Assert.Equal(11, Game.Get<WorkpieceSegment>("Piece1").GetSaveData().Count);
+        Lathe.CuttingMovementSpeedOn = false;
+        Game.Run("frames 30");
+        Assert.False(Lathe.CuttingMovementSpeedOn);
     }
 
     [Fact]

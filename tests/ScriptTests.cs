@@ -118,7 +118,7 @@ public class ScriptTests
         Assert.Equal(new[] { 0f, 1, 0, -1 }, Array.ConvertAll(points, p => (float)Math.Round(p.y, 5)));
 
         Game.Load("Empty");
-        GameObject part = Box("Part", Vector3.zero);
+        GameObject part = Box("Part", new Vector3(1, 0, 2));
         part.AddComponent<Thinner>();
         var hidden = new GameObject("Hidden");
         hidden.transform.parent = part.transform;
@@ -127,9 +127,9 @@ public class ScriptTests
         Assert.Null(Helper.FindTransform(part.transform, "Hidden"));
         Assert.Same(hidden.transform, Helper.FindTransform(part.transform, "Hidden", true));
 
-        // A body touching the part's +z face at 0.45 from its axis thins it to 0.99 of that.
+        // A body touching the part's +z face at 0.45 from its axis thins it to 0.99 of that, away from the origin too.
         var body = new GameObject("Body");
-        body.transform.position = new Vector3(0, 0, 0.6f);
+        body.transform.position = new Vector3(1, 0, 2.6f);
         body.AddComponent<Rigidbody>();
         body.AddComponent<SphereCollider>().radius = 0.2f;
         Game.Run("frames 1");

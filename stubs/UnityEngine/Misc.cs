@@ -8,26 +8,28 @@ namespace UnityEngine
 {
     public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
 
-    /// <summary>The host sets the input through SetKey, PressMouseButton and mousePosition.</summary>
+    /// <summary>The host sets the input through SetKey, PressMouseButton and mousePosition; a key set down counts as pressed until the end of the next frame.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static bool mouseDown;
 
         public static Vector3 mousePosition { get; set; }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 
         public static void SetKey(KeyCode key, bool down)
         {
-            if (down) held.Add(key);
-            else held.Remove(key);
+            if (down && held.Add(key)) pressed.Add(key);
+            else if (!down) held.Remove(key);
         }
 
         /// <summary>The left button goes down on the next frame.</summary>
         public static void PressMouseButton() { mouseDown = true; }
 
-        internal static void EndFrame() { mouseDown = false; }
+        internal static void EndFrame() { mouseDown = false; pressed.Clear(); }
     }
 
     public static class Time

@@ -26,12 +26,23 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh { get; set; }
+        Mesh mesh, baked;
+
+        /// <summary>As in Unity, the shape is baked from the vertices when another mesh is assigned; the same mesh again keeps the old shape.</summary>
+        public Mesh sharedMesh
+        {
+            get { return mesh; }
+            set
+            {
+                if (value != null && value != mesh) { baked = value.Copy(); baked.RecalculateBounds(); }
+                mesh = value;
+            }
+        }
 
         internal override bool GetWorldBox(out Bounds box)
         {
-            box = sharedMesh != null ? transform.WorldBox(sharedMesh.bounds) : new Bounds();
-            return sharedMesh != null;
+            box = mesh != null ? transform.WorldBox(baked.bounds) : new Bounds();
+            return mesh != null;
         }
     }
 
