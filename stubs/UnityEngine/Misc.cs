@@ -22,8 +22,8 @@ namespace UnityEngine
 
         public static void SetKey(KeyCode key, bool down)
         {
-            if (down && held.Add(key)) pressed.Add(key);
-            else if (!down) held.Remove(key);
+            if (!down) held.Remove(key);
+            else if (held.Add(key)) pressed.Add(key);
         }
 
         /// <summary>The left button goes down on the next frame.</summary>
