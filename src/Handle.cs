@@ -12,7 +12,7 @@ public class Handle : MonoBehaviour {
 
     const float maxDistance = 1.0f;
 
-    Rigidbody rogidbody;
+    Rigidbody rigidbodyHandle;
     Vector3 center;
 
     /// <summary>
@@ -48,17 +48,17 @@ public class Handle : MonoBehaviour {
         Vector3 position = transform.GetComponent<Renderer>().bounds.center;
         center = transform.parent.GetComponent<Renderer>().bounds.center;
         center.Set(position.x, center.y, center.z);
-        Vector3 distanceBewteen = transform.position - position;
+        Vector3 pivotOffset = transform.position - position;
         float distanceLeft = Vector3.Distance(center, position);
         distanceLeft -= maxDistance;
         // If the gap is already under 1, the negative distance pushes the handle away.
-        transform.position = Vector3.MoveTowards(position, center, distanceLeft) + distanceBewteen;
-        center += distanceBewteen;
-        rogidbody.isKinematic = false;
+        transform.position = Vector3.MoveTowards(position, center, distanceLeft) + pivotOffset;
+        center += pivotOffset;
+        rigidbodyHandle.isKinematic = false;
     }
 
     void Start() {
-        rogidbody = transform.GetComponent<Rigidbody>();
+        rigidbodyHandle = transform.GetComponent<Rigidbody>();
         // Rigidbody must be fetched before Open, since Open writes isKinematic.
         Open();
     }
@@ -74,7 +74,7 @@ public class Handle : MonoBehaviour {
         if (closed) return;
         // Kinematic stops physics from moving the closed handle; the closed flag makes later hits
         // do nothing.
-        rogidbody.isKinematic = true;
+        rigidbodyHandle.isKinematic = true;
         closed = true;
         if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) {
             eventReceiver.SendMessage(functionName, null, SendMessageOptions.DontRequireReceiver);

@@ -24,21 +24,19 @@ public class Helper {
     /// </summary>
     public static void ThinOnCollide(GameObject gameObject, Collision col) {
         MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
-        Vector3[] verticies = meshFilter.mesh.vertices;
+        Vector3[] vertices = meshFilter.mesh.vertices;
         foreach (ContactPoint cp in col.contacts) {
             Vector3 nearestPoint = gameObject.transform.InverseTransformPoint(cp.point);
             nearestPoint.Set(0, nearestPoint.y, nearestPoint.z);
             float distanceMax = Vector3.Distance(nearestPoint, Vector3.zero) * 0.99f;
-            for (int i = 0; i < verticies.Length; i++) {
+            for (int i = 0; i < vertices.Length; i++) {
                 // Vertices already on the axis are left out so they do not move.
-                if (verticies[i].x == 0 && verticies[i].z == 0) continue;
-                Vector3 originPoint = Vector3.zero;
-                originPoint.Set(originPoint.x, verticies[i].y, originPoint.z);
-                Vector3 targetPoint = Vector3.MoveTowards(originPoint, verticies[i], distanceMax);
-                verticies[i] = targetPoint;
+                if (vertices[i].x == 0 && vertices[i].z == 0) continue;
+                Vector3 originPoint = new Vector3(0, vertices[i].y, 0);
+                vertices[i] = Vector3.MoveTowards(originPoint, vertices[i], distanceMax);
             }
         }
-        meshFilter.mesh.vertices = verticies;
+        meshFilter.mesh.vertices = vertices;
         meshFilter.mesh.RecalculateBounds();
         var mc = gameObject.GetComponent<MeshCollider>();
         // The collider is cleared and reassigned so it rebuilds from the changed vertices.
