@@ -146,7 +146,7 @@ public class WorkpieceSegment : MonoBehaviour
                 var half = circlePointsCount / 2;
                 var diff = Math.Abs(half - i);
 
-                uvs[index] = new Vector2(((float)1 / trianglesCount) * ((circlesCount * PieceId) + j), ((float)1 / circlePointsCount) * diff);
+                uvs[index] = new Vector2((1f / trianglesCount) * ((circlesCount * PieceId) + j), (1f / circlePointsCount) * diff);
 
                 if (j == 0)
                 {
@@ -168,36 +168,29 @@ public class WorkpieceSegment : MonoBehaviour
                 }
                 else
                 {
-                    int index1;
-                    int index2;
-                    int index3;
-                    int index4;
-                    int index5;
-                    int index6;
-
-                    index1 = i * (circlesCount + 1) + j;
+                    int index1 = i * (circlesCount + 1) + j;
                     doCutTriangles.Add(index1);
                     // Ring j owns the two triangles between rings j-1 and j for each column,
                     // stored at column*6. Ring 0 owns no quads.
                     circlesTriangles[j].Triangles[(i * 6)] = index1;
 
-                    index2 = i * (circlesCount + 1) + (j - 1);
+                    int index2 = i * (circlesCount + 1) + (j - 1);
                     doCutTriangles.Add(index2);
                     circlesTriangles[j].Triangles[(i * 6) + 1] = index2;
 
-                    index3 = next * (circlesCount + 1) + (j - 1);
+                    int index3 = next * (circlesCount + 1) + (j - 1);
                     doCutTriangles.Add(index3);
                     circlesTriangles[j].Triangles[(i * 6) + 2] = index3;
 
-                    index4 = next * (circlesCount + 1) + (j - 1);
+                    int index4 = next * (circlesCount + 1) + (j - 1);
                     doCutTriangles.Add(index4);
                     circlesTriangles[j].Triangles[(i * 6) + 3] = index4;
 
-                    index5 = next * (circlesCount + 1) + j;
+                    int index5 = next * (circlesCount + 1) + j;
                     doCutTriangles.Add(index5);
                     circlesTriangles[j].Triangles[(i * 6) + 4] = index5;
 
-                    index6 = i * (circlesCount + 1) + j;
+                    int index6 = i * (circlesCount + 1) + j;
                     doCutTriangles.Add(index6);
                     circlesTriangles[j].Triangles[(i * 6) + 5] = index6;
                 }
@@ -276,23 +269,23 @@ public class WorkpieceSegment : MonoBehaviour
 
             foreach (int pointIndex in circlesIndices[index])
             {
-                Vector3 vertice = vertices[pointIndex];
+                Vector3 vertex = vertices[pointIndex];
 
                 // Vertices lying on the axis have no direction to move in.
-                if (vertice.x == 0 && vertice.z == 0)
+                if (vertex.x == 0 && vertex.z == 0)
                 {
                     continue;
                 }
 
                 Vector3 center = gameObject.transform.InverseTransformPoint(gameObject.transform.position);
-                center.y = vertice.y;
+                center.y = vertex.y;
 
                 float distance = pieceData[index];
 
                 // Places the vertex at the saved radius from the axis. MoveTowards never
                 // overshoots, so it never exceeds the original radius.
-                vertice = Vector3.MoveTowards(center, vertice, distance);
-                vertices[pointIndex] = vertice;
+                vertex = Vector3.MoveTowards(center, vertex, distance);
+                vertices[pointIndex] = vertex;
 
                 if (!circle.Milled)
                 {
@@ -378,7 +371,7 @@ public class WorkpieceSegment : MonoBehaviour
         }
 
         // Then walks the other way, starting one ring over so the contact ring isn't cut twice.
-        for (int i = roundedFrom = roundedFrom - 1; i >= 0 && i < circlesTriangles.Count; i--)
+        for (int i = roundedFrom - 1; i >= 0 && i < circlesTriangles.Count; i--)
         {
             bool end;
 
@@ -422,21 +415,21 @@ public class WorkpieceSegment : MonoBehaviour
         end = false;
         var center = gameObject.transform.InverseTransformPoint(gameObject.transform.position);
 
-        bool firstVertice = true;
+        bool firstVertex = true;
         float distance = 0;
 
-        foreach (var verticeIndex in circlesIndices[circleIndex])
+        foreach (var vertexIndex in circlesIndices[circleIndex])
         {
-            var vertice = vertices[verticeIndex];
+            var vertex = vertices[vertexIndex];
 
-            if (vertice.x == 0 && vertice.z == 0)
+            if (vertex.x == 0 && vertex.z == 0)
             {
                 continue;
             }
 
-            center.y = vertice.y;
+            center.y = vertex.y;
 
-            if (firstVertice)
+            if (firstVertex)
             {
                 Ray ray = new Ray(gameObject.transform.TransformPoint(center), Vector3.back);
                 RaycastHit hit;
@@ -451,18 +444,18 @@ public class WorkpieceSegment : MonoBehaviour
 
                 distance = hit.distance - 0.03f;
 
-                if (distance >= Vector3.Distance(center, vertice))
+                if (distance >= Vector3.Distance(center, vertex))
                 {
                     return false;
                 }
 
-                firstVertice = false;
+                firstVertex = false;
             }
 
             circle.DistanceFromCenter = distance;
 
-            vertice = Vector3.MoveTowards(center, vertice, distance);
-            vertices[verticeIndex] = vertice;
+            vertex = Vector3.MoveTowards(center, vertex, distance);
+            vertices[vertexIndex] = vertex;
         }
 
         return true;
