@@ -243,7 +243,7 @@ public class Lathe : MonoBehaviour {
                 cmbLatheTheme.enabled = false;
 
                 // show rewarded ad
-                Singleton<AdManager>.Instance.ShowRewardedAd(new System.Action<AdManager.Result>((AdManager.Result result) => {
+                Singleton<AdManager>.Instance.ShowRewardedAd((AdManager.Result result) => {
                     // A skipped ad grants nothing. The list is re-enabled but the stored theme
                     // stays unchanged.
                     if (result == AdManager.Result.Skipped) {
@@ -253,7 +253,7 @@ public class Lathe : MonoBehaviour {
                     }
 
                     StartCoroutine(Delay.Make(1f, showTheme));
-                }));
+                });
             }
         }
     }
@@ -470,16 +470,16 @@ public class Lathe : MonoBehaviour {
         Workpiece workpiece = transform.Find("Workpiece").GetComponent<Workpiece>();
         // Converts scene units to the displayed millimetres. For example, 0.06 units × 1000 / 6
         // gives 10 mm, and 0.03 units × 332 gives 9.96 mm. Dividing by 25.4 converts to inches.
-        float knifePos1 = (transformKnife.position.x - workpiece.GetBounds().min.x) * 1000f / 6f;
-        float knifePos2 = -(transformKnife.position.z - workpiece.GetBounds().center.z) * 332f;
+        float knifePosLength = (transformKnife.position.x - workpiece.GetBounds().min.x) * 1000f / 6f;
+        float knifePosWidth = -(transformKnife.position.z - workpiece.GetBounds().center.z) * 332f;
         
         if (SaveStruct.Data.LatheKnifePositionShowInch) {
-            knifePos1 = knifePos1 / 25.4f;
-            knifePos2 = knifePos2 / 25.4f;
+            knifePosLength = knifePosLength / 25.4f;
+            knifePosWidth = knifePosWidth / 25.4f;
         }
 
         // The "#.00" format drops the leading zero, so 0.5 is shown as ".50".
-        lblKnifePosition.text = string.Format("L: {0:#.00} {2}\nW: {1:#.00} {2}", knifePos1, knifePos2, SaveStruct.Data.LatheKnifePositionShowInch ? "IN" : "MM");
+        lblKnifePosition.text = string.Format("L: {0:#.00} {2}\nW: {1:#.00} {2}", knifePosLength, knifePosWidth, SaveStruct.Data.LatheKnifePositionShowInch ? "IN" : "MM");
     }
 
     void MoveTable() {
@@ -525,19 +525,19 @@ public class Lathe : MonoBehaviour {
         Vector3 distHorz = MoveDirectionHorz * Time.deltaTime * speedHorizontalValue;
         Vector3 distVert = MoveDirectionVert * Time.deltaTime * speedVerticalValue;
         Vector3 diff = transformKnife.position - transformTableTop.position;
-        Vector3 diff2 = diff - knifeOffset;
+        Vector3 displacement = diff - knifeOffset;
 
-        Vector3 position = (diff + distHorz + distVert) - knifeOffset;
+        Vector3 newDisplacement = (diff + distHorz + distVert) - knifeOffset;
 
         // A move is allowed when the tool stays within 0.02 of its rest offset, or when it moves
         // away from the rest position compared with now.
-        bool validateRectangeX = System.Math.Abs(position.x) < 0.02f || System.Math.Abs(position.x) > System.Math.Abs(diff2.x);	// knife > right?
-        bool validateRectangeZ = System.Math.Abs(position.z) < 0.02f || System.Math.Abs(position.z) > System.Math.Abs(diff2.z);	// knife > top?
+        bool validateRectangleX = System.Math.Abs(newDisplacement.x) < 0.02f || System.Math.Abs(newDisplacement.x) > System.Math.Abs(displacement.x);	// knife > right?
+        bool validateRectangleZ = System.Math.Abs(newDisplacement.z) < 0.02f || System.Math.Abs(newDisplacement.z) > System.Math.Abs(displacement.z);	// knife > top?
 
         Vector3 newPosition = transformTableTop.position + distHorz;
-        // validateWidth is true when the table top would leave the band from -2.85 to 2.75
+        // outsideWidth is true when the table top would leave the band from -2.85 to 2.75
         // relative to the tailstock. In that case the horizontal moves below are refused.
-        bool validateWidth = transformHorse.position.x - newPosition.x < -2.85f || transformHorse.position.x - newPosition.x > 2.75f;
+        bool outsideWidth = transformHorse.position.x - newPosition.x < -2.85f || transformHorse.position.x - newPosition.x > 2.75f;
 
         switch (selectedHandle.name) {
             case "LatheTableBottomHandle":
@@ -545,7 +545,7 @@ public class Lathe : MonoBehaviour {
                 // The bottom table is limited to less than 2.6 from the lathe origin and more than
                 // -2.77 from the tailstock.
                 if (transform.position.x - newPosition.x < 2.6f) {
-                    if (transformHorse.position.x - newPosition.x > -2.77f && validateWidth == false && validateRectangeX)
+                    if (transformHorse.position.x - newPosition.x > -2.77f && outsideWidth == false && validateRectangleX)
                         transformTableBottom.position = newPosition;
                 }
                 break;
@@ -554,7 +554,7 @@ public class Lathe : MonoBehaviour {
                 newPosition = transformTableTop.position + distHorz;
                 // The top table may travel only ±0.75 along x relative to the middle table.
                 if (transformTableMiddle.position.x - newPosition.x < 0.75f) {
-                    if (transformTableMiddle.position.x - newPosition.x > -0.75f && validateWidth == false && validateRectangeX)
+                    if (transformTableMiddle.position.x - newPosition.x > -0.75f && outsideWidth == false && validateRectangleX)
                         transformTableTop.position = newPosition;
                 }
                 break;
@@ -563,7 +563,7 @@ public class Lathe : MonoBehaviour {
         newPosition = transformTableMiddle.position + distVert;
         // The middle table's z stays between -0.72 and 0.07 relative to the bottom table.
         if (transformTableBottom.position.z - newPosition.z < 0.07f) {
-            if (transformTableBottom.position.z - newPosition.z > -0.72f && validateRectangeZ)
+            if (transformTableBottom.position.z - newPosition.z > -0.72f && validateRectangleZ)
                 transformTableMiddle.position = newPosition;
         }
     }    
