@@ -5,7 +5,7 @@ public class ColorChanger : MonoBehaviour {
     public static Color GetColor(float position) {
         // position in [0,1) maps along the color list. With 5 colors, 0.3 gives 1.5, a halfway
         // blend of green and blue.
-        float triggerPoint = colors.Length / 1f * position;
+        float triggerPoint = colors.Length * position;
         int minLimit = (int)Math.Floor(triggerPoint);
         // At the last index the blend wraps to index 0; position 1 or above makes minLimit out of
         // range.

@@ -64,8 +64,8 @@ public class Help : MonoBehaviour {
         btnPrev.SetActive(false);
         btnNext.SetActive(false);
         btnSkip.SetActive(true);
-        currentIndex = Texts.FindIndex(delegate (HelpText O) {
-            return O.tutorialType == type;
+        currentIndex = Texts.FindIndex(delegate (HelpText text) {
+            return text.tutorialType == type;
         });
         SetActiveHelp();
     }

@@ -39,7 +39,7 @@ public class KnifeWidth : MonoBehaviour {
     void OnActivate(bool state) {
         if (!state) {
             if (SelectedKnife != null)
-                SelectedKnife.gameObject.SetActive(false);
+                SelectedKnife.SetActive(false);
             return;
         }
 

@@ -111,8 +111,6 @@ public class Workpiece : MonoBehaviour
             return;
         }
 
-        var workpieceData = SaveStruct.GetCurrentLevelWorkpieceData(SaveStruct.CurrentWorkpieceIndex);
-
         WorkpieceIndex = SaveStruct.CurrentWorkpieceIndex;
 
         transform.localScale = SaveStruct.CurrentWorkpieceScale;
