@@ -140,9 +140,7 @@ namespace UnityEngine
                     if (!moving || (bodyA != null && bodyA == bodyB) || !boxA.Intersects(boxB)) continue;
                     now.Add((a, b));
                     string message = touching.Contains((a, b)) ? "OnCollisionStay" : "OnCollisionEnter";
-                    Vector3 lo = new Vector3(System.Math.Max(boxA.min.x, boxB.min.x), System.Math.Max(boxA.min.y, boxB.min.y), System.Math.Max(boxA.min.z, boxB.min.z));
-                    Vector3 hi = new Vector3(System.Math.Min(boxA.max.x, boxB.max.x), System.Math.Min(boxA.max.y, boxB.max.y), System.Math.Min(boxA.max.z, boxB.max.z));
-                    var contact = new ContactPoint { point = (lo + hi) / 2 };
+                    var contact = new ContactPoint { point = (Vector3.Max(boxA.min, boxB.min) + Vector3.Min(boxA.max, boxB.max)) / 2 };
                     Report(a, b, bodyA, message, contact);
                     Report(b, a, bodyB, message, contact);
                 }
